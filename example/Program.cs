@@ -73,8 +73,9 @@ public static class Program {
 			}
 			PlayerLoop.Frame ((float)clock.Elapsed.TotalSeconds);
 			clock.Restart ();
-			if (keys.IsEmpty && Shown () != last) {
-				last = Shown ();
+			var shown = keys.IsEmpty ? Shown () : last;
+			if (shown != last) {
+				last = shown;
 				Console.WriteLine (last + "\n");
 			}
 		}
