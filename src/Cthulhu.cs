@@ -16,7 +16,7 @@ public class Cthulhu : MonoBehaviour {
 		foreach (var p in parts) {
 			// Drops the last two characters of the child's name to get the resource base; names
 			// shorter than two characters throw.
-			name = p.name.Substring(0, p.name.Length - 2);
+			var name = p.name.Substring(0, p.name.Length - 2);
 			// success is a 0..1 fraction, so a score of 0.8 gives each part an 80% chance of its
 			// correct "_0" sprite.
 			if (Random.Range(0f, 1f) < success) {

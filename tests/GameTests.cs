@@ -79,6 +79,7 @@ public class GameTests {
 		Press (key: KeyCode.Escape);
 		Frames (200);
 		Assert.All (parts, p => Assert.Equal (p.name, p.sprite.name));
+		Assert.Equal ("Cthulhu", game.cth.name);
 		Assert.Equal (0f, game.manuscript.color.a);
 		Assert.Equal (0f, text.color.a);
 	}
