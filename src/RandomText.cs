@@ -53,7 +53,7 @@ public class RandomText : MonoBehaviour {
 	public void Modify (char c) {
 		// Matches only a still-hidden copy of the typed character, escaped so regex symbols match
 		// literally.
-		var regex = new System.Text.RegularExpressions.Regex("<color=#FDCC9EFF>"+Regex.Escape(c.ToString())+"</color>");
+		var regex = new Regex("<color=#FDCC9EFF>"+Regex.Escape(c.ToString())+"</color>");
 		// Replaces just the first hidden occurrence, so each keypress reveals one letter in
 		// reading order.
 		Spell = regex.Replace (Spell, "<color=#1C1A17FF>"+c.ToString()+"</color>", 1);
@@ -115,13 +115,13 @@ public class RandomText : MonoBehaviour {
 			if (Input.GetKeyDown(KeyCode.Escape) || time > 15f) {
 				// str is the plain target text; txt.text never holds colour tags, so this replace
 				// leaves it unchanged.
-				var regex = new System.Text.RegularExpressions.Regex("<color=#1C1A17FF>(.)</color>");
+				var regex = new Regex("<color=#1C1A17FF>(.)</color>");
 				var str = regex.Replace (txt.text, "${1}");
-				var regex2 = new System.Text.RegularExpressions.Regex("<color=#FDCC9EFF>(.)</color>");
+				var regex2 = new Regex("<color=#FDCC9EFF>(.)</color>");
 				// Unrevealed letters become "?", so each letter the player missed counts as a
 				// substitution in the distance.
 				var str2 = regex2.Replace (txt2.text, "?");
-				var regex3 = new System.Text.RegularExpressions.Regex("<color=#1C1A17FF>(.)</color>");
+				var regex3 = new Regex("<color=#1C1A17FF>(.)</color>");
 				str2 = regex3.Replace (str2, "${1}");
 				Debug.Log (str);
 				Debug.Log (str2);
@@ -146,7 +146,7 @@ public class RandomText : MonoBehaviour {
 				Spell = Text() + "\n" + Text() + "\n" + Text();
 				Spell = Spell.ToLower();
 				txt.text = Spell;
-				var regex = new System.Text.RegularExpressions.Regex("(.)");
+				var regex = new Regex("(.)");
 				// Wraps every character, including spaces and newlines, in the hidden colour so
 				// Modify can reveal each one.
 				Spell = regex.Replace (Spell, "<color=#FDCC9EFF>${1}</color>");
