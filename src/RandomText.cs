@@ -201,6 +201,6 @@ public class RandomText : MonoBehaviour {
 
 	public float Compare (string s1, string s2) {
 		// Fraction of s1 matched: 100 chars with distance 20 gives 0.8. Empty s1 divides by zero.
-		return (float)(s1.Length - LevenshteinDistance.Compute(s1, s2))/(float)s1.Length;
+		return (float)(s1.Length - LevenshteinDistance.Compute(s1, s2))/s1.Length;
 	}
 }
