@@ -165,12 +165,10 @@ public class RandomText : MonoBehaviour {
 		// Alpha change per second needed to reach target in t seconds; e.g. from 1 to 0 over 2s is
 		// 0.5/s.
 		float step = - (target - s.color.a)/t;
-		float delta = 0f;
 		Color clr = s.color;
 		float intervals = 0.025f;
 		// Stops once within one step of target, then snaps exactly to it, so it never overshoots.
 		while (Mathf.Abs(target - s.color.a) > Mathf.Abs (step * intervals)) {
-			delta += Time.deltaTime;
 			clr = s.color;
 			clr.a -= step * intervals;
 			s.color = clr;
@@ -184,11 +182,9 @@ public class RandomText : MonoBehaviour {
 
 	public IEnumerator Alpha (TextMesh s, float t, float target = 0f) {
 		float step = - (target - s.color.a)/t;
-		float delta = 0f;
 		Color clr = s.color;
 		float intervals = 0.025f;
 		while (Mathf.Abs(target - s.color.a) > Mathf.Abs (step * intervals)) {
-			delta += Time.deltaTime;
 			clr = s.color;
 			clr.a -= step * intervals;
 			s.color = clr;
