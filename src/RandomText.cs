@@ -121,8 +121,7 @@ public class RandomText : MonoBehaviour {
 				// Unrevealed letters become "?", so each letter the player missed counts as a
 				// substitution in the distance.
 				var str2 = regex2.Replace (txt2.text, "?");
-				var regex3 = new Regex("<color=#1C1A17FF>(.)</color>");
-				str2 = regex3.Replace (str2, "${1}");
+				str2 = regex.Replace (str2, "${1}");
 				Debug.Log (str);
 				Debug.Log (str2);
 				Debug.Log (Compare(str, str2));
