@@ -146,7 +146,7 @@ public class RandomText : MonoBehaviour {
 				Spell = Spell.ToLower();
 				txt.text = Spell;
 				var regex = new Regex("(.)");
-				// Wraps every character, including spaces and newlines, in the hidden colour so
+				// Wraps every character but the newlines, which "." skips, in the hidden colour so
 				// Modify can reveal each one.
 				Spell = regex.Replace (Spell, "<color=#FDCC9EFF>${1}</color>");
 				txt2.text = Spell;
